@@ -1,0 +1,60 @@
+using UnityEngine;
+
+/// <summary>
+/// Anti-roll bar: pushes down the wheel that is more compressed and up the other, in proportion to
+/// the difference in suspension travel.
+/// </summary>
+public class AR_bar : MonoBehaviour {
+	
+	public WheelController WheelL;
+	public WheelController WheelR;
+	
+	private Rigidbody RB;
+	public float AntiRoll = 5000f;
+	// Use this for initialization
+	void Start () {
+		RB = gameObject.GetComponent<Rigidbody>();
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+		// This overrides the inspector value every frame: 50 above 5 units per second, 0
+		// otherwise.
+		speedCalc(); // debug
+		
+		WheelController.WheelHit WheelHit;
+		// An airborne wheel counts as fully extended, with travel 1.
+		float travelL = 1.0f;
+		float travelR = 1.0f;
+		
+		bool groundedL = WheelL.GetGroundHit(out WheelHit);
+		if(groundedL){
+			// Gives the fraction of spring extension, from hit depth minus wheel radius.
+			travelL = (-WheelL.transform.InverseTransformPoint(WheelHit.point).y - WheelL.radius) / WheelL.springLength;
+		}
+		
+		bool groundedR = WheelR.GetGroundHit(out WheelHit);
+		if(groundedR){
+			travelR = (-WheelR.transform.InverseTransformPoint(WheelHit.point).y - WheelR.radius) / WheelR.springLength;
+		}
+		
+		float antiRollForce = (travelL - travelR) * AntiRoll;
+		
+		if(groundedL){
+			RB.AddForceAtPosition(WheelL.transform.up * -antiRollForce,WheelL.transform.position);
+		}
+		if(groundedR){
+			RB.AddForceAtPosition(WheelR.transform.up * antiRollForce,WheelR.transform.position);
+		}
+	}
+	
+	void speedCalc(){
+		if(RB.velocity.magnitude > 5.0f){
+			AntiRoll = 50.0f;
+		}
+		else{
+			AntiRoll = 0.0f;
+		}
+	}
+}
