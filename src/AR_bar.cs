@@ -19,10 +19,6 @@ public class AR_bar : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		
-		// This overrides the inspector value every frame: 50 above 5 units per second, 0
-		// otherwise.
-		speedCalc(); // debug
-		
 		WheelController.WheelHit WheelHit;
 		// An airborne wheel counts as fully extended, with travel 1.
 		float travelL = 1.0f;
@@ -46,15 +42,6 @@ public class AR_bar : MonoBehaviour {
 		}
 		if(groundedR){
 			RB.AddForceAtPosition(WheelR.transform.up * antiRollForce,WheelR.transform.position);
-		}
-	}
-	
-	void speedCalc(){
-		if(RB.velocity.magnitude > 5.0f){
-			AntiRoll = 50.0f;
-		}
-		else{
-			AntiRoll = 0.0f;
 		}
 	}
 }

@@ -25,8 +25,6 @@ public class FPSDisplay : MonoBehaviour {
 	void OnGUI ()
 	{
 		Rect rect = new Rect(10, 10, 100, 20);
-		Vector3 dir = Input.acceleration;
-		// Shows the accelerometer x value, not the computed fps text.
-		GUI.Label(rect, dir.x.ToString());
+		GUI.Label(rect, text);
 	}
 }

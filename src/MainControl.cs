@@ -49,9 +49,14 @@ public class MainControl : MonoBehaviour {
 	
 	public int rpCount;
 	
+	public Transform carSpawnPoint;
+	
 	void Awake()
 	{
 		mc = this;
+		// The car chosen in the menu, made at the spawn point as the menu makes its preview.
+		GameObject car = Instantiate(Resources.Load("Cars/" + DATA.gd.lvlCar, typeof(GameObject)), carSpawnPoint.position, carSpawnPoint.rotation) as GameObject;
+		carScript = car.GetComponent<Car>();
 	}
 	
 	// Use this for initialization
@@ -90,10 +95,10 @@ public class MainControl : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		
-		if(Input.GetKeyDown(KeyCode.Escape))
+		if(Input.GetKeyDown(KeyCode.Escape) && !START && !END)
 		{
-			// Escape pauses even before the start or after the end, but the pause panel is drawn
-			// only when neither START nor END is set.
+			// Escape pauses only when neither START nor END is set, the rule by which the pause
+			// panel is drawn.
 			PAUSE = true;
 			Time.timeScale = 0;
 			carScript.audioPause();
@@ -101,9 +106,9 @@ public class MainControl : MonoBehaviour {
 		
 		if(!PAUSE && !END && !START && !FAIL)
 		{
-			// Time.deltaTime is already scaled by timeScale 0.8, so the 1.2 factor makes the clock
-			// advance at 0.96 of real time.
-			gameTime += (Time.deltaTime * 1.2f); //floats FOR HUD
+			// Time.deltaTime is already scaled by timeScale 0.8, so the 1.25 factor makes the clock
+			// advance in real seconds.
+			gameTime += (Time.deltaTime * 1.25f); //floats FOR HUD
 			// The cast binds before the division, so this is whole seconds divided by 60, e.g.
 			// 125.3 gives 2.
 			minutes = (int)gameTime/60;
@@ -251,6 +256,7 @@ public class MainControl : MonoBehaviour {
 			if(level < 15){
 				if(GUILayout.Button (nextBtn, msgBtnStyle, GUILayout.Width(Screen.width/12), GUILayout.Height(Screen.width/12))){
 					DATA.gd.levelToLoad = "level" + (level+1);
+					DATA.gd.currLevel++;
 					Application.LoadLevel("levelload");
 				}
 			}
@@ -320,6 +326,13 @@ public class MainControl : MonoBehaviour {
 			{
 				PlayerPrefs.SetFloat("lvlTime"+level, gameTime);
 			}
+		}
+		
+		// The location's progress is raised to the stage just played, which opens the next one.
+		if(DATA.gd.lastLvlN[DATA.gd.lvlLocation] < DATA.gd.currLevel)
+		{
+			DATA.gd.lastLvlN[DATA.gd.lvlLocation] = DATA.gd.currLevel;
+			PlayerPrefs.SetInt("lastLvlN" + DATA.gd.lvlLocation, DATA.gd.currLevel);
 		}
 		
 		// timeL reads 0 when unset, so a zero value is treated as no record yet.

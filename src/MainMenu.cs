@@ -67,8 +67,6 @@ public class MainMenu : MonoBehaviour {
 		if(!Application.isEditor)
 		{
 			DATA.gd.menuLC++;
-			// If menuAS and menuLC are integers, this division truncates, e.g. 1/4 gives 0, which
-			// still passes the 0.31 check.
 			if((DATA.gd.menuAS/DATA.gd.menuLC) < 0.31)
 			{
 				if (Advertisement.IsReady()){
@@ -195,14 +193,13 @@ public class MainMenu : MonoBehaviour {
 	
 	public void selectLevelN(int n) //menu
 	{
-		// A locked stage leaves levelToLoad unchanged, yet the car menu still opens.
+		// Only an open stage sets levelToLoad and opens the car menu.
 		if((n -1) <= DATA.gd.lastLvlN[DATA.gd.lvlLocation] )
 		{
 			DATA.gd.currLevel = n;
 			DATA.gd.levelToLoad = gameData.gd.levelsM1[(n-1)].sceneName;
+			loadCarMenu();
 		}
-		
-		loadCarMenu();
 	}
 	
 	public void selectLevelFree(string ln) //menu
@@ -409,8 +406,8 @@ public class MainMenu : MonoBehaviour {
 		btnB3.SetActive(false);
 		btnB4.SetActive(false);
 		
-		// Range(1, 101) yields 1 to 100, so the weights are B1 39%, B2 20%, B3 20% and B4 21%.
-		int subNum = UnityEngine.Random.Range(1, 101);
+		// Range(0, 100) yields 0 to 99, so the weights are B1 40%, B2 20%, B3 20% and B4 20%.
+		int subNum = UnityEngine.Random.Range(0, 100);
 		if(subNum < 40)
 		{
 			btnB1.SetActive(true);

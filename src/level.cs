@@ -1,0 +1,6 @@
+/// <summary>
+/// One stage of a location.
+/// </summary>
+public class level {
+	public string sceneName;
+}
