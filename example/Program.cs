@@ -42,7 +42,7 @@ static void Show() {
 			Console.WriteLine("  car " + o.name + " at " + o.transform.position + " facing " + o.transform.rotation * new Vector3(0, 0, 1) + " up " + o.transform.up
 				+ string.Concat(rb.forces.Select(f => ", force " + f.force + " at " + f.position)));
 		}
-		else if (Host.scene == "menu" && o.GetComponentInChildren<WheelController>() == null) {
+		else if (Host.scene == "menu" && o.GetComponent<WheelController>() == null) {
 			Text t = o.GetComponent<Text>();
 			Image i = o.GetComponent<Image>();
 			Button b = o.GetComponent<Button>();
