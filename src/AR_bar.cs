@@ -16,8 +16,8 @@ public class AR_bar : MonoBehaviour {
 		RB = gameObject.GetComponent<Rigidbody>();
 	}
 	
-	// Update is called once per frame
-	void Update () {
+	// FixedUpdate is called once per physics step, so the forces do not depend on the frame rate
+	void FixedUpdate () {
 		
 		WheelController.WheelHit WheelHit;
 		// An airborne wheel counts as fully extended, with travel 1.

@@ -115,6 +115,12 @@ public class MainControl : MonoBehaviour {
 			seconds = gameTime % 60;
 			// Rounds to one decimal, e.g. 65.37 gives 5.4 seconds into the current minute.
 			seconds = Mathf.Round(seconds * 10)/10;
+			// 59.97 rounds to 60.0, which carries into the next minute.
+			if(seconds >= 60)
+			{
+				minutes++;
+				seconds = 0;
+			}
 			secondsDisp = seconds.ToString();
 			// Zero-pads to two digits, e.g. 5.4 becomes "05.4".
 			if(seconds < 10)

@@ -147,7 +147,7 @@ public struct Quaternion {
 public class Rigidbody : Component {
 	public Vector3 velocity;
 	public bool isKinematic;
-	// The forces of the frame, for the host to show; nothing moves the body.
+	// The forces of the frame's physics steps, for the host to show; nothing moves the body.
 	public List<(Vector3 force, Vector3 position)> forces = new List<(Vector3, Vector3)>();
 	public void AddForceAtPosition(Vector3 force, Vector3 position) => forces.Add((force, position));
 }
@@ -278,12 +278,15 @@ public static class Host {
 	public static KeyCode key;
 	public static List<string> drawn = new List<string>();
 	public static float frameTime = 1 / 60f;
+	// Game time not yet stepped by physics, which steps in 0.02 s of it.
+	static float physicsDue;
 	public static int frameCount;
 	public static bool quit;
 
 	// A fresh start of the game: the ad services begin unloaded.
 	public static void Start(string name) {
 		quit = false;
+		physicsDue = 0;
 		Advertisement.readyFrame = -1;
 		AppLovin.preloaded = false;
 		LoadScene(name);
@@ -318,6 +321,8 @@ public static class Host {
 			Awake(b);
 			if (!b.started) { b.started = true; Send(b, "Start"); }
 		}
+		for (physicsDue += Time.deltaTime; physicsDue >= 0.02f; physicsDue -= 0.02f)
+			foreach (MonoBehaviour b in Live()) if (b.started) Send(b, "FixedUpdate");
 		foreach (MonoBehaviour b in Live()) if (b.started) Send(b, "Update");
 		foreach (MonoBehaviour b in Live()) if (b.started) Send(b, "OnGUI");
 		key = KeyCode.None;

@@ -345,15 +345,19 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void AntiRollPushesGroundedWheelsByTheirDifferenceInTravel() {
-		Transform car = Stage("level1").carScript.transform;
+	public void AntiRollPushesGroundedWheelsByTheirDifferenceInTravelEachPhysicsStep() {
+		Transform car = Run("level1").carScript.transform;
 		var forces = car.GetComponent<Rigidbody>().forces;
-		Roll(5);
+		// A slow frame of 0.11 s is 0.088 s of game time: four physics steps of 0.02 s.
+		Host.frameTime = 0.11f;
+		try { Roll(5); } finally { Host.frameTime = 1 / 60f; }
+		Assert.Equal(8, forces.Count);
 		// The left wheel is 0.3315 from the ground along its -up (travel 0.158), the right 0.4715 (0.858).
 		Assert.Equal(3486, forces[0].force.y, 0);
 		Assert.Equal(-3486, forces[1].force.y, 0);
 		Roll(10);
-		// The right wheel is out of reach, so counts as fully out; only the left is pushed.
+		// One step (0.008 s left over and 0.0133 s of frame); the right wheel is out of reach, so
+		// counts as fully out and only the left is pushed.
 		Assert.Single(forces);
 		Assert.Equal(5783, forces[0].force.y, 0);
 	}
