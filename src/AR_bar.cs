@@ -19,20 +19,20 @@ public class AR_bar : MonoBehaviour {
 	// FixedUpdate is called once per physics step, so the forces do not depend on the frame rate
 	void FixedUpdate () {
 		
-		WheelController.WheelHit WheelHit;
+		WheelController.WheelHit hit;
 		// An airborne wheel counts as fully extended, with travel 1.
 		float travelL = 1.0f;
 		float travelR = 1.0f;
 		
-		bool groundedL = WheelL.GetGroundHit(out WheelHit);
+		bool groundedL = WheelL.GetGroundHit(out hit);
 		if(groundedL){
 			// Gives the fraction of spring extension, from hit depth minus wheel radius.
-			travelL = (-WheelL.transform.InverseTransformPoint(WheelHit.point).y - WheelL.radius) / WheelL.springLength;
+			travelL = (-WheelL.transform.InverseTransformPoint(hit.point).y - WheelL.radius) / WheelL.springLength;
 		}
 		
-		bool groundedR = WheelR.GetGroundHit(out WheelHit);
+		bool groundedR = WheelR.GetGroundHit(out hit);
 		if(groundedR){
-			travelR = (-WheelR.transform.InverseTransformPoint(WheelHit.point).y - WheelR.radius) / WheelR.springLength;
+			travelR = (-WheelR.transform.InverseTransformPoint(hit.point).y - WheelR.radius) / WheelR.springLength;
 		}
 		
 		float antiRollForce = (travelL - travelR) * AntiRoll;
