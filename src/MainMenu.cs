@@ -197,7 +197,7 @@ public class MainMenu : MonoBehaviour {
 		if((n -1) <= DATA.gd.lastLvlN[DATA.gd.lvlLocation] )
 		{
 			DATA.gd.currLevel = n;
-			DATA.gd.levelToLoad = gameData.gd.levelsM1[(n-1)].sceneName;
+			DATA.gd.levelToLoad = gameData.gd.levelsM1[n-1].sceneName;
 			loadCarMenu();
 		}
 	}
@@ -256,7 +256,7 @@ public class MainMenu : MonoBehaviour {
 	public void loadGame() // menu(carsel)
 	{
 		// The selected car is read from the prefab name set in carSpawn.
-		DATA.gd.lvlCar = cmc.gameObject.name;
+		DATA.gd.lvlCar = cmc.name;
 		Destroy(cmc);
 		Application.LoadLevel("levelload");
 	}
@@ -365,7 +365,7 @@ public class MainMenu : MonoBehaviour {
 	{
 		// Control type is clamped to 0 (touch) or 1 (tilt).
 		DATA.gd.optControlType = Mathf.Clamp(DATA.gd.optControlType + step, 0, 1);
-		PlayerPrefs.SetInt("optControlType", (DATA.gd.optControlType));
+		PlayerPrefs.SetInt("optControlType", DATA.gd.optControlType);
 		
 		prepareOptMenu();
 	}
